@@ -1,0 +1,34 @@
+namespace Microsoft.Office.Core
+{
+    using System;
+    using System.Diagnostics.CodeAnalysis;
+    using System.Runtime.CompilerServices;
+    using System.Runtime.InteropServices;
+    using System.Runtime.InteropServices.ComTypes;
+
+    /// <summary>
+    /// Identifies the ribbon control raising a callback, together with the window it sits in.
+    /// </summary>
+    [Guid("000C0395-0000-0000-C000-000000000046"), TypeIdentifier, ComImport]
+    public interface IRibbonControl
+    {
+        [DispId(1), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] [return: MarshalAs(UnmanagedType.BStr)]
+        string Id { get; }
+        /// <summary>
+        /// The window that hosts the control, passed as IDispatch.
+        /// </summary>
+        [DispId(2), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] [return: MarshalAs(UnmanagedType.IDispatch)]
+        object Context { get; }
+    }
+
+    [ComImport, TypeIdentifier, Guid("000C03A7-0000-0000-C000-000000000046")]
+    public interface IRibbonUI
+    {
+        /// <summary>
+        /// Makes the host fetch the named control's state again; "dynamicMenu2" is refreshed this
+        /// way when a window opens.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(2)]
+        void InvalidateControl([In, MarshalAs(UnmanagedType.BStr)] string ControlID);
+    }
+}

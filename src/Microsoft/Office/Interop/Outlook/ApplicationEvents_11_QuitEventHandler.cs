@@ -1,0 +1,11 @@
+namespace Microsoft.Office.Interop.Outlook
+{
+    using System.Diagnostics.CodeAnalysis;
+    using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// Raised when the application shuts down, with no arguments.
+    /// </summary>
+    [TypeIdentifier("00062fff-0000-0000-c000-000000000046", "Microsoft.Office.Interop.Outlook.ApplicationEvents_11_QuitEventHandler")]
+    public delegate void ApplicationEvents_11_QuitEventHandler();
+}

@@ -87,7 +87,11 @@ namespace BraviTor
             }
         }
         
+        private static ThisAddIn _ThisAddIn;
+        
         private static global::Microsoft.Office.Tools.Outlook.Factory _factory;
+        
+        private static ThisRibbonCollection _ThisRibbonCollection;
         
         private static ThisFormRegionCollection _ThisFormRegionCollection;
     }

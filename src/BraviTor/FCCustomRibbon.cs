@@ -22,6 +22,10 @@ namespace BraviTor
         public static bool templateUnselected = true;
         private bool alreadyUpdate = false;
         private bool firstDisplayFlag = true;
+        /// <summary>
+        /// Office's display language ("ja-JP" or "en-US"), worked out in GetCustomUI.
+        /// </summary>
+        public static string settingLanguage = "en-US";
 
         /// <summary>
         /// ボタン名を文字列に置き換える
@@ -405,7 +409,8 @@ namespace BraviTor
         {
             // The resource culture is set before the ribbon XML is returned, so every later
             // resource lookup for labels and tips uses the detected display language.
-            BraviTor.Properties.Resources.Culture = System.Globalization.CultureInfo.CreateSpecificCulture(GetDisplayLanguage());
+            settingLanguage = GetDisplayLanguage();
+            BraviTor.Properties.Resources.Culture = System.Globalization.CultureInfo.CreateSpecificCulture(settingLanguage);
 
             XmlDocument FCXml = new XmlDocument();
 
@@ -466,7 +471,7 @@ namespace BraviTor
         {
             // In the normal state no screentip is shown. In any other state the tip explains why
             // the buttons are unavailable.
-            if (Globals.ThisAddIn.AddInStatus == ManagedFCCmd.MFCCmdRET.NORMAL)
+            if (Globals.ThisAddIn.AddInStatus == ManagedFCCmd.MFCCmdRET.SUCCESS)
             {
                 return "";
             }
@@ -510,7 +515,7 @@ namespace BraviTor
         public bool EnableFCRibbon(Office.IRibbonControl control)
         {
             // Every button bound to this callback is enabled only in the normal state.
-            if (Globals.ThisAddIn.AddInStatus == ManagedFCCmd.MFCCmdRET.NORMAL)
+            if (Globals.ThisAddIn.AddInStatus == ManagedFCCmd.MFCCmdRET.SUCCESS)
             {
                 return true;
             }
@@ -544,7 +549,7 @@ namespace BraviTor
 
             // When the add-in is not ready, the status message replaces the template name on the
             // button.
-            if (Globals.ThisAddIn.AddInStatus != ManagedFCCmd.MFCCmdRET.NORMAL)
+            if (Globals.ThisAddIn.AddInStatus != ManagedFCCmd.MFCCmdRET.SUCCESS)
             {
                 return Properties.Resources.IDMSG_005;
             }
@@ -584,7 +589,7 @@ namespace BraviTor
         {
             Logger.LogOut(Logger.LOG_LEVEL.INFO, 162003u, string.Format("Set Label @RalraLixInlineButton. Id={0}", control.Id));
 
-            if (Globals.ThisAddIn.AddInStatus != ManagedFCCmd.MFCCmdRET.NORMAL)
+            if (Globals.ThisAddIn.AddInStatus != ManagedFCCmd.MFCCmdRET.SUCCESS)
             {
                 return Properties.Resources.IDMSG_005;
             }

@@ -522,15 +522,17 @@ namespace BraviTor
 			E_NETWORK = -114,
 			E_LICENSE = -115,
 			E_RECIPIENTS_OVER = -116,
+			E_DEVICE_PROHIBITED = -117,
 		};
 
 		/// <summary>
 		/// Enum.ToObject accepts values that are not defined in the enum, so unlisted exit codes
-		/// reach the default case and become E_UNKNOWN.
+		/// reach the default case and become E_UNKNOWN. The code is read as a signed byte, since
+		/// an exit status that is one byte wide turns -13 into 243.
 		/// </summary>
 		private static MFCCmdRET FCCmdErrToMFCCmdErr(int exitcode)
 		{
-			return FCCmdErrToMFCCmdErr((FCCmdRET)Enum.ToObject(typeof(FCCmdRET), exitcode));
+			return FCCmdErrToMFCCmdErr((FCCmdRET)Enum.ToObject(typeof(FCCmdRET), (sbyte)exitcode));
 		}
 		private static MFCCmdRET FCCmdErrToMFCCmdErr(FCCmdRET FCCmdErr)
 		{

@@ -13,6 +13,20 @@ namespace BraviTor {
 
 			internal Outlook.Explorer Window { get { return m_Window; } }
 			internal ulong presetID { get { return selectedPresetID; } set { selectedPresetID = value; } }
+
+			/// <summary>
+			/// Starts at the template remembered at last quit, and raises Close when the window
+			/// closes.
+			/// </summary>
+			public OutlookExplorer(Outlook.Explorer explorer) {
+				m_Window = explorer;
+				selectedPresetID = Globals.ThisAddIn.InitialPresetID;
+				m_Window.Close += new Outlook.ExplorerEvents_CloseEventHandler(Window_Close);
+			}
+
+			private void Window_Close() {
+				Close(this, EventArgs.Empty);
+			}
 		}
 
 		private static List<OutlookExplorer> _explorerWindows = new List<OutlookExplorer>();

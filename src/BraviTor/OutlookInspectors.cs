@@ -47,6 +47,22 @@ namespace BraviTor
             /// list.
             /// </summary>
             public event EventHandler Close;
+
+            /// <summary>
+            /// Starts at the template remembered at last quit, and raises Close when the window
+            /// closes.
+            /// </summary>
+            public OutlookInspector(Outlook.Inspector inspector)
+            {
+                m_Window = inspector;
+                selectedPresetID = Globals.ThisAddIn.InitialPresetID;
+                m_Window.Close += new Outlook.InspectorEvents_CloseEventHandler(Window_Close);
+            }
+
+            private void Window_Close()
+            {
+                Close(this, EventArgs.Empty);
+            }
         }
 
         /// <summary>

@@ -37,14 +37,30 @@ namespace BraviTor {
         /// from the same number.
         /// </summary>
         private static UInt32 numberingPathIndex = 0;
+        /// <summary>
+        /// Longest template name shown in the send dialog; the dialog's icon is placed by it too.
+        /// </summary>
+        private const int MAX_TEMPLATE_LENGTH = 30;
+        /// <summary>
+        /// HRESULT of the exception Attachments.Add throws when the item's attachments pass
+        /// Outlook's size limit (0x80004005).
+        /// </summary>
+        private const int E_REPLACE_OVER_SIZE = unchecked((int)0x80004005);
+
+        private ManagedFCCmd.MFCCmdRET addInStatus;
+        private UInt64 initialPresetID = 0;
 
         private FCCustomRibbon fcRibbon = new FCCustomRibbon();
         private object missing = System.Type.Missing;
 
         private partial class attachmentProfile
         {
+            public string srcPath;
+            public string destPath;
+            public Attachment attachment;
+
             /// <summary>
-            /// Both paths start out empty. destPath stays empty unless Encrypt returns E_SUCCESS,
+            /// Both paths start out empty. destPath stays empty unless Encrypt returns SUCCESS,
             /// and the replace loop skips any profile whose destPath is empty.
             /// </summary>
             public attachmentProfile(Attachment atrr)
@@ -210,6 +226,13 @@ namespace BraviTor {
 
         private partial class commonItem
         {
+            public Attachments Attachments;
+            public OlBodyFormat BodyFormat;
+            public string EntryID;
+            public Recipients Recipients;
+            public string MailType;
+            public object originalItem;
+
             /// <summary>
             /// Gathers the members that SendMailImpl needs from MailItem, MeetingItem and
             /// SharingItem, so one code path can serve all three. MailType is the string that
@@ -411,7 +434,7 @@ namespace BraviTor {
             // Cil.Count.
             Logger.LogOut(Logger.LOG_LEVEL.INFO, 160024, string.Format ("The mail has attachments. count={0}", mail.Attachments.Count));
             // サイトがなかったらキャンセル
-            if (addInStatus != ManagedFCCmd.MFCCmdRET.E_SUCCESS)
+            if (addInStatus != ManagedFCCmd.MFCCmdRET.SUCCESS)
             {
                 Logger.LogOut(Logger.LOG_LEVEL.ERROR, 160025, string.Format ("Addin is disable. Cancel to send mail. status={0}", addInStatus));
                 string superTipMessage = GetSuperTipMessage();
@@ -670,7 +693,7 @@ namespace BraviTor {
 
                 switch (retCode)
                 {
-                    case ManagedFCCmd.MFCCmdRET.E_SUCCESS:
+                    case ManagedFCCmd.MFCCmdRET.SUCCESS:
                         Cil[i].destPath = retDestPath;
                         break;
 
@@ -1029,6 +1052,26 @@ namespace BraviTor {
             {
                 Logger.LogOut(Logger.LOG_LEVEL.WARN, 160012, string.Format("Failed to set last presetID. ex={0}", ex.ToString()));
             }
+        }
+
+        /// <summary>
+        /// Opens the log, reads the user and templates through the tool, restores the template
+        /// remembered at last quit and hooks Outlook's events. The main window that is already
+        /// open raises no NewExplorer, so it is added here.
+        /// </summary>
+        private void ThisAddIn_Startup(object sender, System.EventArgs e)
+        {
+            Logger.InitLog(Logger.LOG_LEVEL.INFO, ManagedFCCmd.GetLogDir(), "OutlookAddIn", ".log");
+            Logger.LogOut(Logger.LOG_LEVEL.INFO, 160001, "BraviTor Startup.");
+            addInStatus = ManagedFCCmd.GetUserInfo();
+            initialPresetID = LoadInitialPresetID();
+            Logger.LogOut(Logger.LOG_LEVEL.INFO, 160002, string.Format("status={0}, last presetID={1}", addInStatus, initialPresetID));
+
+            Application.ItemSend += new Outlook.ApplicationEvents_11_ItemSendEventHandler(SendMail);
+            Application.Quit += new Outlook.ApplicationEvents_11_QuitEventHandler(ThisAddIn_Quit);
+            Application.Inspectors.NewInspector += new Outlook.InspectorsEvents_NewInspectorEventHandler(OutlookInspectors.Inspectors_NewInspector);
+            Application.Explorers.NewExplorer += new Outlook.ExplorersEvents_NewExplorerEventHandler(OutlookExplorers.Explorers_NewExplorer);
+            OutlookExplorers.AddExplorer(Application.ActiveExplorer());
         }
 
         private void ThisAddIn_Shutdown(object sender, System.EventArgs e)

@@ -281,6 +281,42 @@ namespace BraviTor.Properties {
             }
         }
         
+        internal static string IDMSG_022 {
+            get {
+                return ResourceManager.GetString("IDMSG_022", resourceCulture);
+            }
+        }
+        
+        internal static string IDMSG_023 {
+            get {
+                return ResourceManager.GetString("IDMSG_023", resourceCulture);
+            }
+        }
+        
+        internal static string IDMSG_024 {
+            get {
+                return ResourceManager.GetString("IDMSG_024", resourceCulture);
+            }
+        }
+        
+        internal static string IDSTR_COMMON_YES {
+            get {
+                return ResourceManager.GetString("IDSTR_COMMON_YES", resourceCulture);
+            }
+        }
+        
+        internal static string IDSTR_COMMON_CANCEL {
+            get {
+                return ResourceManager.GetString("IDSTR_COMMON_CANCEL", resourceCulture);
+            }
+        }
+        
+        internal static string IDSTR_COMMON_RALRALIX {
+            get {
+                return ResourceManager.GetString("IDSTR_COMMON_RALRALIX", resourceCulture);
+            }
+        }
+        
         internal static string ttnv {
             get {
                 return ResourceManager.GetString("ttnv", resourceCulture);

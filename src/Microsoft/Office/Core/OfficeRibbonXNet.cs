@@ -12,13 +12,13 @@ namespace Microsoft.Office.Core
     [Guid("000C0395-0000-0000-C000-000000000046"), TypeIdentifier, ComImport]
     public interface IRibbonControl
     {
-        [DispId(1), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] [return: MarshalAs(UnmanagedType.BStr)]
-        string Id { get; }
+        [DispId(1)]
+        string Id { [DispId(1), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] [return: MarshalAs(UnmanagedType.BStr)] get; }
         /// <summary>
         /// The window that hosts the control, passed as IDispatch.
         /// </summary>
-        [DispId(2), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] [return: MarshalAs(UnmanagedType.IDispatch)]
-        object Context { get; }
+        [DispId(2)]
+        object Context { [DispId(2), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] [return: MarshalAs(UnmanagedType.IDispatch)] get; }
     }
 
     [ComImport, TypeIdentifier, Guid("000C03A7-0000-0000-C000-000000000046")]

@@ -26,6 +26,29 @@ namespace Microsoft.VisualStudio.Tools.Applications.Runtime
     }
 }
 
+namespace Microsoft.Office.Tools
+{
+    /// <summary>The runtime's factory, handed to the add-in's constructor by the loader.</summary>
+    internal sealed class RuntimeFactory : Microsoft.Office.Tools.Outlook.Factory
+    {
+        public Microsoft.Office.Tools.Ribbon.RibbonFactory GetRibbonFactory() { return new RuntimeRibbonFactory(); }
+
+        public CustomTaskPaneCollection CreateCustomTaskPaneCollection(IServiceProvider serviceProvider, IHostItemProvider hostItemProvider, string primaryCookie, string identifier, object containerComponent)
+        {
+            return new TaskPaneList();
+        }
+
+        private sealed class RuntimeRibbonFactory : Microsoft.Office.Tools.Ribbon.RibbonFactory { }
+
+        private sealed class TaskPaneList : List<CustomTaskPane>, CustomTaskPaneCollection
+        {
+            public void BeginInit() { }
+            public void EndInit() { }
+            public void Dispose() { ForEach(pane => pane.Dispose()); Clear(); }
+        }
+    }
+}
+
 namespace Microsoft.Office.Tools.Ribbon
 {
     public class RibbonCollectionBase

@@ -79,7 +79,8 @@ namespace OutlookStandIn
 
         /// <summary>The inline reply being written, or null.</summary>
         public ItemBase InlineResponse { get; internal set; }
-        Outlook.Selection Outlook.Explorer.Selection { get { return selection; } }
+        /// <summary>Public, as the add-in reads it through dynamic (IDispatch in Outlook).</summary>
+        public Outlook.Selection Selection { get { return selection; } }
         event Outlook.ExplorerEvents_CloseEventHandler Outlook.Explorer.Close { add { close += value; } remove { close -= value; } }
         internal void RaiseClose() { if (close != null) close(); }
     }

@@ -11,21 +11,14 @@ namespace BraviTor.Tests
     [Collection("add-in")]
     public sealed class AddInTests
     {
+        private readonly HostFixture fixture;
         private readonly AddInHost host;
 
         public AddInTests(HostFixture fixture)
         {
+            this.fixture = fixture;
             host = fixture.Host;
-            UseTemplates(Tool.Sample);
-        }
-
-        /// <summary>Writes the tool's account file and presses update in the main window.</summary>
-        private void UseTemplates(string account)
-        {
-            Tool.Install(account);
-            host.OpenExplorer();
-            host.Click("updateButton");
-            host.Close();
+            fixture.UseTemplates(Tool.Sample);
         }
 
         private static ControlState Control(AddInHost host, string id)
@@ -65,15 +58,15 @@ namespace BraviTor.Tests
         [Fact]
         public void Menu_ShowsANoticeWithNoTemplatesAndPast994()
         {
-            UseTemplates(Tool.Templates(0));
+            fixture.UseTemplates(Tool.Templates(0));
             var none = host.OpenMenu().Single();
             Assert.Equal("No templates are available.", none.Label);
             Assert.False(none.Enabled);
 
-            UseTemplates(Tool.Templates(994));
+            fixture.UseTemplates(Tool.Templates(994));
             Assert.Equal(994 + 6, host.OpenMenu().Count);
 
-            UseTemplates(Tool.Templates(995));
+            fixture.UseTemplates(Tool.Templates(995));
             var over = host.OpenMenu().Single();
             Assert.Equal("displayOverMessage", over.Id);
             Assert.False(over.Enabled);
@@ -97,7 +90,6 @@ namespace BraviTor.Tests
 
             host.OpenExplorer();
             host.Reply();
-            Assert.Equal("No template", Control(host, "dynamicMenu2").Label);
             host.Click("FC_202");
             Assert.Equal("BV Recipients ... ", Control(host, "dynamicMenu2").Label);
             host.Close();

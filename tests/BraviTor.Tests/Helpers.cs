@@ -91,6 +91,15 @@ namespace BraviTor.Tests
         }
 
         public AddInHost Host { get; private set; }
+
+        /// <summary>Writes the tool's account file and presses update in a main window.</summary>
+        internal void UseTemplates(string account)
+        {
+            Tool.Install(account);
+            Host.OpenExplorer();
+            Host.Click("updateButton");
+            Host.Close();
+        }
     }
 
     [CollectionDefinition("add-in")]

@@ -20,6 +20,7 @@ namespace OutlookConsole
         private static AddInHost host;
         private static readonly BlockingCollection<string> lines = new BlockingCollection<string>();
         private static readonly HashSet<Form> shown = new HashSet<Form>();
+        private static bool quitting;
 
         /// <summary>
         /// Commands are read on their own thread and run on the window thread by a timer, so a
@@ -38,6 +39,7 @@ namespace OutlookConsole
                 var timer = new System.Windows.Forms.Timer { Interval = 50 };
                 timer.Tick += (sender, e) =>
                 {
+                    if (quitting) return;
                     foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible && shown.Add(f)).ToList())
                         Console.WriteLine("dialog " + Dialogs.Describe(dialog));
                     string line;
@@ -72,7 +74,7 @@ namespace OutlookConsole
                     case "press": if (!Dialogs.Press(argument)) Console.WriteLine("error: no dialog has a button " + argument); break;
                     case "send": PrintSend(host); break;
                     case "close": host.Close(); Console.WriteLine("window closed"); break;
-                    case "quit": host.Quit(); Console.WriteLine("Outlook quit"); Application.Exit(); break;
+                    case "quit": quitting = true; host.Quit(); Console.WriteLine("Outlook quit"); Application.Exit(); break;
                     default: Console.WriteLine("unknown command. Commands: " + Help); break;
                 }
             }

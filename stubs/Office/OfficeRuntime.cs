@@ -53,9 +53,7 @@ namespace Microsoft.Office.Tools.Ribbon
 {
     public class RibbonCollectionBase
     {
-        private readonly RibbonFactory factory;
-
-        public RibbonCollectionBase(RibbonFactory factory) { this.factory = factory; }
+        public RibbonCollectionBase(RibbonFactory factory) { }
 
         /// <summary>The designer ribbons of a window; the add-in has none but this collection.</summary>
         protected T GetRibbonContextCollection<T>(object context) where T : RibbonCollectionBase

@@ -182,7 +182,7 @@ namespace OutlookStandIn
                 Id = (string)c.Attribute("id"),
                 Kind = c.Name.LocalName,
                 Label = (string)Ask(window, c, "label"),
-                Enabled = (bool?)Ask(window, c, "enabled") ?? true,
+                Enabled = Enabled(window, c),
                 Screentip = (string)Ask(window, c, "screentip"),
                 Supertip = (string)Ask(window, c, "supertip"),
                 Icon = IconOf(window, c),
@@ -194,7 +194,7 @@ namespace OutlookStandIn
         {
             object window = app.ActiveWindow;
             XElement menu = Control(window, menuId);
-            if (!((bool?)Ask(window, menu, "enabled") ?? true)) throw new InvalidOperationException(menuId + " is disabled.");
+            if (!Enabled(window, menu)) throw new InvalidOperationException(menuId + " is disabled.");
             return MenuContent(window, menu).Select(e => new MenuEntry
             {
                 Id = (string)e.Attribute("id"),
@@ -211,11 +211,11 @@ namespace OutlookStandIn
         {
             object window = app.ActiveWindow;
             XElement control = Controls(window).FirstOrDefault(c => (string)c.Attribute("id") == id);
-            if (control != null && !((bool?)Ask(window, control, "enabled") ?? true)) throw new InvalidOperationException(id + " is disabled.");
+            if (control != null && !Enabled(window, control)) throw new InvalidOperationException(id + " is disabled.");
             if (control != null && control.Name.LocalName == "dynamicMenu") { OpenMenu(id); return; }
             if (control == null)
             {
-                control = Controls(window).Where(c => c.Name.LocalName == "dynamicMenu" && ((bool?)Ask(window, c, "enabled") ?? true))
+                control = Controls(window).Where(c => c.Name.LocalName == "dynamicMenu" && Enabled(window, c))
                     .SelectMany(menu => MenuContent(window, menu)).FirstOrDefault(e => (string)e.Attribute("id") == id);
                 if (control == null) throw new InvalidOperationException("No control " + id + " here.");
                 if (!((bool?)control.Attribute("enabled") ?? true)) throw new InvalidOperationException(id + " is disabled.");
@@ -273,6 +273,12 @@ namespace OutlookStandIn
             else if (control.Attribute(property) != null) answer = property == "enabled" ? (object)(bool)control.Attribute(property) : (string)control.Attribute(property);
             ribbonUI.Answers[key] = answer;
             return answer;
+        }
+
+        /// <summary>A control is enabled unless its attribute or getEnabled says otherwise.</summary>
+        private bool Enabled(object window, XElement control)
+        {
+            return (bool?)Ask(window, control, "enabled") ?? true;
         }
 
         private string IconOf(object window, XElement control)

@@ -352,9 +352,9 @@ namespace BraviTor
             if (!String.IsNullOrEmpty(UIFallbackLanguages))
             {
                 // Only the first entry of the semicolon-separated list is used. A value with no
-                // semicolon gives -1 here, and Substring then throws.
+                // semicolon is a single entry.
                 int semiColonPos = UIFallbackLanguages.IndexOf(";");
-                string selectedLangage = UIFallbackLanguages.Substring(0, semiColonPos);
+                string selectedLangage = semiColonPos < 0 ? UIFallbackLanguages : UIFallbackLanguages.Substring(0, semiColonPos);
                 if (selectedLangage.Equals("en-us"))
                 {
                     return "en-US";

@@ -230,15 +230,18 @@ namespace BraviTor
 
 			Logger.LogOut(Logger.LOG_LEVEL.INFO, 16300, string.Format("psi={0}", psi.Arguments));
 
-			Process p = Process.Start(psi);
-			// The wait is capped at 60 seconds, but ExitCode is read straight after. If the tool
-			// is still running at that point, reading ExitCode throws instead of returning a code.
-			p.WaitForExit(60000);
-			if (p.ExitCode != 0)
+			int exitCode;
+			using (Process p = Process.Start(psi))
 			{
-				Logger.LogOut(Logger.LOG_LEVEL.ERROR, 16334, string.Format("exit={0}, psi={1}", p.ExitCode, psi.Arguments ));
+				// The wait is capped at 60 seconds. A tool still running then counts as the
+				// tool's own timeout code.
+				exitCode = p.WaitForExit(60000) ? p.ExitCode : (int)FCCmdRET.RETURN_S_TIMEOUT;
+			}
+			if (exitCode != 0)
+			{
+				Logger.LogOut(Logger.LOG_LEVEL.ERROR, 16334, string.Format("exit={0}, psi={1}", exitCode, psi.Arguments ));
 
-				return FCCmdErrToMFCCmdErr(p.ExitCode);
+				return FCCmdErrToMFCCmdErr(exitCode);
 			}
 
 			return MFCCmdRET.SUCCESS;
@@ -313,14 +316,16 @@ namespace BraviTor
 			psi.Arguments = " -user_info -current -S -dest \"" + fcCmdOutput + "\"";
 			Logger.LogOut(Logger.LOG_LEVEL.INFO, 16300, psi.Arguments );
 
-			Process p ;
-			p = Process.Start(psi);
-			p.WaitForExit(60000);
-			if (p.ExitCode != 0)
+			int exitCode;
+			using (Process p = Process.Start(psi))
 			{
-				Logger.LogOut(Logger.LOG_LEVEL.INFO, 16334, string.Format("exit={0}, psi={1}", p.ExitCode, psi.Arguments) );
+				exitCode = p.WaitForExit(60000) ? p.ExitCode : (int)FCCmdRET.RETURN_S_TIMEOUT;
+			}
+			if (exitCode != 0)
+			{
+				Logger.LogOut(Logger.LOG_LEVEL.INFO, 16334, string.Format("exit={0}, psi={1}", exitCode, psi.Arguments) );
 
-				return FCCmdErrToMFCCmdErr(p.ExitCode);
+				return FCCmdErrToMFCCmdErr(exitCode);
 			}
 
 			string[] splitted;
@@ -353,13 +358,15 @@ namespace BraviTor
 				" -dest \"" + fclCmdOutput + "\"");
 			Logger.LogOut(Logger.LOG_LEVEL.INFO, 16336, string.Format("psi={0}", psi.Arguments));
 
-			p = Process.Start(psi);
-			p.WaitForExit(60000);
-			if (p.ExitCode != 0)
+			using (Process p = Process.Start(psi))
 			{
-				Logger.LogOut(Logger.LOG_LEVEL.INFO, 16300, string.Format("exit={0}, psi={1}", p.ExitCode, psi.Arguments) );
+				exitCode = p.WaitForExit(60000) ? p.ExitCode : (int)FCCmdRET.RETURN_S_TIMEOUT;
+			}
+			if (exitCode != 0)
+			{
+				Logger.LogOut(Logger.LOG_LEVEL.INFO, 16300, string.Format("exit={0}, psi={1}", exitCode, psi.Arguments) );
 
-				return FCCmdErrToMFCCmdErr(p.ExitCode);
+				return FCCmdErrToMFCCmdErr(exitCode);
 			}
 			else
 			{
@@ -413,13 +420,15 @@ namespace BraviTor
 				" -dest \"" + bvCmdOutput + "\"");
 			Logger.LogOut(Logger.LOG_LEVEL.INFO, 16300, string.Format("psi={0}", psi.Arguments));
 
-			p = Process.Start(psi);
-			p.WaitForExit(60000);
-			if (p.ExitCode != 0)
+			using (Process p = Process.Start(psi))
 			{
-				Logger.LogOut(Logger.LOG_LEVEL.INFO, 16300, string.Format("exit={0}, psi={1}", p.ExitCode, psi.Arguments) );
+				exitCode = p.WaitForExit(60000) ? p.ExitCode : (int)FCCmdRET.RETURN_S_TIMEOUT;
+			}
+			if (exitCode != 0)
+			{
+				Logger.LogOut(Logger.LOG_LEVEL.INFO, 16300, string.Format("exit={0}, psi={1}", exitCode, psi.Arguments) );
 
-				return FCCmdErrToMFCCmdErr(p.ExitCode);
+				return FCCmdErrToMFCCmdErr(exitCode);
 			}
 			else
 			{

@@ -96,7 +96,10 @@ namespace BraviTor {
                 // The information icon is drawn into a 70x90 bitmap. The y offset is taken from
                 // MAX_TEMPLATE_LENGTH, the same constant that limits the template name length.
                 Bitmap icon = new Bitmap(70, 90);
-                Graphics.FromImage(icon).DrawIcon(SystemIcons.Information, 30,MAX_TEMPLATE_LENGTH);
+                using (Graphics graphics = Graphics.FromImage(icon))
+                {
+                    graphics.DrawIcon(SystemIcons.Information, 30,MAX_TEMPLATE_LENGTH);
+                }
                 picBox.Image = icon;
             }
         }
@@ -482,7 +485,7 @@ namespace BraviTor {
                 {
                     Logger.LogOut(Logger.LOG_LEVEL.ERROR, 160027
                         , string.Format("Mail Unselected. count={0} type={1}"
-                                        , (object)activeWindow.Selection.Count, (object)activeWindow.Selection[1].GetType()));
+                                        , (object)activeWindow.Selection.Count, (object)(activeWindow.Selection.Count > 0 ? activeWindow.Selection[1].GetType() : null)));
                     // メールが選択されていない場合終了
                     MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_018, -201),
                     "RalraLix", MessageBoxButtons.OK);

@@ -37,6 +37,10 @@ namespace BraviTor.Tests
             Assert.Contains("updateButton [button] label=\"Update templates\" enabled=False", output);
             Assert.Contains("dialog RalraLix: (-114) The mail was not sent. [OK]", output);
             Assert.Contains("status=E_NETWORK", Tool.Log());
+
+            Tool.InstallSlow("-user_info");
+            Assert.Contains("updateButton [button] label=\"Update templates\" enabled=False", Tool.Outlook("ribbon"));
+            Assert.Contains("status=E_TIMEOUT", Tool.Log());
         }
 
         [Fact]
@@ -48,6 +52,9 @@ namespace BraviTor.Tests
             Assert.Contains("-- RalraLix: 送信手順 --", output);
             Assert.Contains("updateButton [button] label=\"テンプレート更新\"", output);
             Assert.Contains("このテンプレートで添付ファイルを暗号化して送信しますか? 「Confidential」 [はい] [そのまま送信] [キャンセル]", output);
+
+            Tool.Settings("UIFallbackLanguages", "ja-jp", @"SOFTWARE\Microsoft\Office\16.0\Common\LanguageResources");
+            Assert.Contains("updateButton [button] label=\"テンプレート更新\"", Tool.Outlook("ribbon"));
         }
 
         [Fact]

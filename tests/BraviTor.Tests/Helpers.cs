@@ -28,6 +28,16 @@ namespace BraviTor.Tests
             File.WriteAllText(Path.Combine(Folder, "fc_cmd.txt"), account);
         }
 
+        /// <summary>Installs a tool that is still running when the add-in's 60-second wait ends, on calls with this switch.</summary>
+        internal static void InstallSlow(string option)
+        {
+            Install(Sample);
+            string tool = Path.Combine(Folder, "fc_cmd.exe");
+            File.Copy(tool, Path.Combine(Folder, "fc_cmd.real.exe"), true);
+            File.WriteAllText(tool, "#!/bin/sh\ncase \"$*\" in *" + option + "*) exec sleep 61;; esac\nexec mono \"$(dirname \"$0\")/fc_cmd.real.exe\" \"$@\"\n");
+            Process.Start("chmod", "+x \"" + tool + "\"").WaitForExit();
+        }
+
         internal static string Templates(int count)
         {
             return Sample.Split('\n')[0] + "\nuser\talice@example.com\nfcaddr\thttps://fc.example.com\ncid\t1001\n"

@@ -148,6 +148,11 @@ namespace BraviTor.Tests
             Assert.False(Send(out dialog, "Yes", "OK"));
             Assert.EndsWith("RalraLix: The policy of the template does not allow protecting this file. (-112) [OK]", dialog);
             Assert.Equal(new[] { "a.docx" }, Names(item));
+
+            Tool.InstallSlow("-encrypt");
+            Assert.False(Send(out dialog, "Yes", "OK"));
+            Assert.EndsWith("RalraLix: The attachments could not be protected. (-206) File name: a.docx [OK]", dialog);
+            Assert.Equal(new[] { "a.docx" }, Names(item));
         }
 
         [Fact]

@@ -63,11 +63,11 @@ namespace BraviTor {
             /// Both paths start out empty. destPath stays empty unless Encrypt returns SUCCESS,
             /// and the replace loop skips any profile whose destPath is empty.
             /// </summary>
-            public attachmentProfile(Attachment atrr)
+            public attachmentProfile(Attachment attachment)
             {
                 srcPath = string.Empty;
                 destPath = string.Empty;
-                attachment = atrr;
+                this.attachment = attachment;
             }
         }
         /// <summary>
@@ -374,7 +374,7 @@ namespace BraviTor {
         {
             Logger.LogOut(Logger.LOG_LEVEL.INFO, 160020, string.Format ("Send mail start. EntryID={0}, BodyFormat={1}, Attachment count={2}", mail.EntryID, mail.BodyFormat, mail.Attachments.Count));
             // attachmentProfileのリストを作る
-            List<attachmentProfile> Cil = new List<attachmentProfile>();
+            List<attachmentProfile> attachmentProfiles = new List<attachmentProfile>();
 
             // attachmentの数だけループ
             foreach(Attachment attachment in mail.Attachments )
@@ -421,20 +421,18 @@ namespace BraviTor {
                 }
                 // Process -update finish- for Sharing Item
 
-                attachmentProfile temp = new attachmentProfile(attachment);
-
-                Cil.Add(temp);
+                attachmentProfiles.Add(new attachmentProfile(attachment));
             }
 
             // 添付ファイルが添付されていない場合
-            if (Cil.Count == 0)
+            if (attachmentProfiles.Count == 0)
             {
                 Logger.LogOut(Logger.LOG_LEVEL.INFO, 160023, "The mail has no attachments. Pass.");
                 return;
             }
 
             // This logs the raw attachment count, which includes any skipped inline items, not
-            // Cil.Count.
+            // attachmentProfiles.Count.
             Logger.LogOut(Logger.LOG_LEVEL.INFO, 160024, string.Format ("The mail has attachments. count={0}", mail.Attachments.Count));
             // サイトがなかったらキャンセル
             if (addInStatus != ManagedFCCmd.MFCCmdRET.SUCCESS)
@@ -655,23 +653,23 @@ namespace BraviTor {
                 recipients.Add(recipient.PropertyAccessor.GetProperty(PR_SMTP_ADDRESS).ToString());
             }
 
-            for(int i = 0; i < Cil.Count; i++)
+            for(int i = 0; i < attachmentProfiles.Count; i++)
             {
-                Logger.LogOut(Logger.LOG_LEVEL.INFO, 160032, string.Format ("Encrypt attachment. name={0}", Cil[i].attachment.FileName));
+                Logger.LogOut(Logger.LOG_LEVEL.INFO, 160032, string.Format ("Encrypt attachment. name={0}", attachmentProfiles[i].attachment.FileName));
                 // Each attachment gets its own numbered folder. NumberingDir picks the first free
                 // suffix, and the folder is created right after, so the next call moves on to a
                 // higher number.
-                Cil[i].srcPath = Path.Combine(NumberingDir(  Path.Combine(WorkDirPath, HEADER_WORKDIR)  ), Cil[i].attachment.FileName);
+                attachmentProfiles[i].srcPath = Path.Combine(NumberingDir(  Path.Combine(WorkDirPath, HEADER_WORKDIR)  ), attachmentProfiles[i].attachment.FileName);
                 string retDestPath = string.Empty;
 
                 try
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(Cil[i].srcPath));
+                    Directory.CreateDirectory(Path.GetDirectoryName(attachmentProfiles[i].srcPath));
                 }
                 catch
                 {
-                    Logger.LogOut(Logger.LOG_LEVEL.ERROR, 160036, string.Format("Failed to create directory={0}", Cil[i].srcPath));
-                    MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_020, -211, Cil[i].attachment.FileName),
+                    Logger.LogOut(Logger.LOG_LEVEL.ERROR, 160036, string.Format("Failed to create directory={0}", attachmentProfiles[i].srcPath));
+                    MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_020, -211, attachmentProfiles[i].attachment.FileName),
                         Properties.Resources.IDSTR_COMMON_RALRALIX, MessageBoxButtons.OK);
                     Cancel = true;
                     return;
@@ -679,11 +677,11 @@ namespace BraviTor {
 
                 try
                 {
-                    Cil[i].attachment.SaveAsFile(Cil[i].srcPath);
+                    attachmentProfiles[i].attachment.SaveAsFile(attachmentProfiles[i].srcPath);
                 }
                 catch
                 {
-                    Logger.LogOut(Logger.LOG_LEVEL.ERROR, 160033, string.Format ("Failed to Copy file={0}", Cil[i].srcPath));
+                    Logger.LogOut(Logger.LOG_LEVEL.ERROR, 160033, string.Format ("Failed to Copy file={0}", attachmentProfiles[i].srcPath));
                     MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_011, -204),
                         Properties.Resources.IDSTR_COMMON_RALRALIX, MessageBoxButtons.OK);
                     Cancel = true;
@@ -691,23 +689,23 @@ namespace BraviTor {
                 }
 
                 // On success, retDestPath receives the encrypted file's path.
-                ManagedFCCmd.MFCCmdRET retCode = ManagedFCCmd.Encrypt(presetID, Cil[i].srcPath ,ref retDestPath, recipients);
+                ManagedFCCmd.MFCCmdRET retCode = ManagedFCCmd.Encrypt(presetID, attachmentProfiles[i].srcPath ,ref retDestPath, recipients);
                 Logger.LogOut(Logger.LOG_LEVEL.INFO, 160034, string.Format ("ret={0}", retCode));
 
                 switch (retCode)
                 {
                     case ManagedFCCmd.MFCCmdRET.SUCCESS:
-                        Cil[i].destPath = retDestPath;
+                        attachmentProfiles[i].destPath = retDestPath;
                         break;
 
                     case ManagedFCCmd.MFCCmdRET.E_PROHIBITION_FBFF_EXT:
-                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_014, -111, Cil[i].attachment.FileName),
+                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_014, -111, attachmentProfiles[i].attachment.FileName),
                         "RalraLix", MessageBoxButtons.OK);
                         Cancel = true;
                         return;
 
                     case ManagedFCCmd.MFCCmdRET.E_NOT_CAD_LICENSED:
-                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_016, -113, Cil[i].attachment.FileName),
+                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_016, -113, attachmentProfiles[i].attachment.FileName),
                         "RalraLix", MessageBoxButtons.OK);
                         Cancel = true;
                         return;
@@ -764,7 +762,7 @@ namespace BraviTor {
                     case ManagedFCCmd.MFCCmdRET.E_RECIPIENTS_OVER:
                     case ManagedFCCmd.MFCCmdRET.E_TIMEOUT:
                     default:
-                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_018, -206, Cil[i].attachment.FileName),
+                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_018, -206, attachmentProfiles[i].attachment.FileName),
                         "RalraLix", MessageBoxButtons.OK);
                         Cancel = true;
                         return;
@@ -779,11 +777,11 @@ namespace BraviTor {
 
             // Second pass: an original is replaced only when its encryption succeeded. This runs
             // after every attachment has passed the first loop.
-            for(int i = 0; i < Cil.Count; i++)
+            for(int i = 0; i < attachmentProfiles.Count; i++)
             {
-                if (!String.IsNullOrEmpty(Cil[i].destPath))
+                if (!String.IsNullOrEmpty(attachmentProfiles[i].destPath))
                 {
-                    Logger.LogOut(Logger.LOG_LEVEL.INFO, 160035, string.Format ("Replace attachment. delete={0}, add={1}", Cil[i].attachment.FileName, Cil[i].destPath));
+                    Logger.LogOut(Logger.LOG_LEVEL.INFO, 160035, string.Format ("Replace attachment. delete={0}, add={1}", attachmentProfiles[i].attachment.FileName, attachmentProfiles[i].destPath));
 
                     try
                     {
@@ -795,24 +793,24 @@ namespace BraviTor {
                         // same spot.
                         if (mail.BodyFormat == OlBodyFormat.olFormatRichText)
                         {
-                            attIndex = Cil[i].attachment.Position;
+                            attIndex = attachmentProfiles[i].attachment.Position;
                         }
                         else
                         {
-                            attIndex = Cil[i].attachment.Index;
+                            attIndex = attachmentProfiles[i].attachment.Index;
                         }
 
                         // 元ファイルを削除
-                        Cil[i].attachment.Delete();
+                        attachmentProfiles[i].attachment.Delete();
                         // 措置のためにここで追加する
                         // PLAINの場合 末尾
                         // RTFの場合　削除した場所
-                        mail.Attachments.Add(Cil[i].destPath, OlAttachmentType.olByValue, attIndex, Path.GetFileName(Cil[i].destPath));
+                        mail.Attachments.Add(attachmentProfiles[i].destPath, OlAttachmentType.olByValue, attIndex, Path.GetFileName(attachmentProfiles[i].destPath));
                     }
                     catch (Exception e)
                     {
                         // ファイルパスからファイル名を取得
-                        string encFileName = Path.GetFileName(Cil[i].srcPath);
+                        string encFileName = Path.GetFileName(attachmentProfiles[i].srcPath);
                         // When the size limit is exceeded after the original was deleted, the
                         // plain saved copy is attached again, so the message is not left without
                         // the file. The send is still cancelled.
@@ -821,8 +819,8 @@ namespace BraviTor {
                             // The index used is the count of encrypt candidates, not the original
                             // position. For example, with 1 candidate the copy is added at index
                             // 1.
-                            int addFileIndex = Cil.Count;   //EX) 1 ==> index 1
-                            mail.Attachments.Add(Cil[i].srcPath, OlAttachmentType.olByValue, addFileIndex, encFileName);
+                            int addFileIndex = attachmentProfiles.Count;   //EX) 1 ==> index 1
+                            mail.Attachments.Add(attachmentProfiles[i].srcPath, OlAttachmentType.olByValue, addFileIndex, encFileName);
                             MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_015, E_REPLACE_OVER_SIZE, encFileName),
                             "RalraLix", MessageBoxButtons.OK);
                             Cancel = true;

@@ -38,7 +38,7 @@ namespace BraviTor {
         /// </summary>
         private static UInt32 numberingPathIndex = 0;
         /// <summary>
-        /// Longest template name shown in the send dialog; the dialog's icon is placed by it too.
+        /// Longest template name shown in the send dialog.
         /// </summary>
         private const int MAX_TEMPLATE_LENGTH = 30;
         /// <summary>
@@ -93,12 +93,11 @@ namespace BraviTor {
                 picBox.Size = new Size(70, 90);
                 this.Controls.Add(picBox);
 
-                // The information icon is drawn into a 70x90 bitmap. The y offset is taken from
-                // MAX_TEMPLATE_LENGTH, the same constant that limits the template name length.
+                // The information icon is drawn into a 70x90 bitmap.
                 Bitmap icon = new Bitmap(70, 90);
                 using (Graphics graphics = Graphics.FromImage(icon))
                 {
-                    graphics.DrawIcon(SystemIcons.Information, 30,MAX_TEMPLATE_LENGTH);
+                    graphics.DrawIcon(SystemIcons.Information, 30, 30);
                 }
                 picBox.Image = icon;
             }

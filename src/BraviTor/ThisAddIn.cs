@@ -698,13 +698,13 @@ namespace BraviTor {
                         break;
 
                     case ManagedFCCmd.MFCCmdRET.E_PROHIBITION_FBFF_EXT:
-                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_014, -111, attachmentProfiles[i].attachment.FileName),
+                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_014, (int)ManagedFCCmd.MFCCmdRET.E_PROHIBITION_FBFF_EXT, attachmentProfiles[i].attachment.FileName),
                         "RalraLix", MessageBoxButtons.OK);
                         Cancel = true;
                         return;
 
                     case ManagedFCCmd.MFCCmdRET.E_NOT_CAD_LICENSED:
-                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_016, -113, attachmentProfiles[i].attachment.FileName),
+                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_016, (int)ManagedFCCmd.MFCCmdRET.E_NOT_CAD_LICENSED, attachmentProfiles[i].attachment.FileName),
                         "RalraLix", MessageBoxButtons.OK);
                         Cancel = true;
                         return;
@@ -719,38 +719,38 @@ namespace BraviTor {
                         }
                         else
                         {
-                            MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_017, -112),
+                            MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_017, (int)ManagedFCCmd.MFCCmdRET.E_DISALLOWED_POLICY),
                             "RalraLix", MessageBoxButtons.OK);
                         }
                         Cancel = true;
                         return;
 
                     case ManagedFCCmd.MFCCmdRET.E_CLIENT_DATA:
-                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_007, -106),
+                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_007, (int)ManagedFCCmd.MFCCmdRET.E_CLIENT_DATA),
                         "RalraLix", MessageBoxButtons.OK);
                         Cancel = true;
                         return;
 
                     case ManagedFCCmd.MFCCmdRET.E_LICENSE:
-                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_022, -115),
+                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_022, (int)ManagedFCCmd.MFCCmdRET.E_LICENSE),
                         "RalraLix", MessageBoxButtons.OK);
                         Cancel = true;
                         return;
 
                     case ManagedFCCmd.MFCCmdRET.E_DEVICE_PROHIBITED:
-                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_023, -117),
+                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_023, (int)ManagedFCCmd.MFCCmdRET.E_DEVICE_PROHIBITED),
                         "RalraLix", MessageBoxButtons.OK);
                         Cancel = true;
                         return;
 
                     case ManagedFCCmd.MFCCmdRET.E_NETWORK:
-                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_024, -114),
+                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_024, (int)ManagedFCCmd.MFCCmdRET.E_NETWORK),
                         "RalraLix", MessageBoxButtons.OK);
                         Cancel = true;
                         return;
 
                     case ManagedFCCmd.MFCCmdRET.E_FILE_IO:
-                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_011, -108),
+                        MessageBox.Show(CreateDialogMessage(Properties.Resources.IDMSG_011, (int)ManagedFCCmd.MFCCmdRET.E_FILE_IO),
                         "RalraLix", MessageBoxButtons.OK);
                         Cancel = true;
                         return;

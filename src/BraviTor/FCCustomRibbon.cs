@@ -354,16 +354,16 @@ namespace BraviTor
                 // Only the first entry of the semicolon-separated list is used. A value with no
                 // semicolon is a single entry.
                 int semiColonPos = UIFallbackLanguages.IndexOf(";");
-                string selectedLangage = semiColonPos < 0 ? UIFallbackLanguages : UIFallbackLanguages.Substring(0, semiColonPos);
-                if (selectedLangage.Equals("en-us"))
+                string selectedLanguage = semiColonPos < 0 ? UIFallbackLanguages : UIFallbackLanguages.Substring(0, semiColonPos);
+                if (selectedLanguage.Equals("en-us"))
                 {
                     return "en-US";
                 }
-                else if (selectedLangage.Equals("ja-jp"))
+                else if (selectedLanguage.Equals("ja-jp"))
                 {
                     return "ja-JP";
                 }
-                else if (selectedLangage.Equals("x-none"))
+                else if (selectedLanguage.Equals("x-none"))
                 {
                     // 手動で切り替える場合のバリュー値
                     // 現在の言語バージョンを取得

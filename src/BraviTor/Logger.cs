@@ -44,10 +44,10 @@ namespace BraviTor {
             string maskdate = @"{0:D2}";
             string s_num;
             string path;
-            DateTime nowjapan = DateTime.Now;
+            DateTime now = DateTime.Now;
             // Only the day of the month is in the name, so the same file is reused a month later
             // and appended to.
-            s_num = filename + string.Format (maskdate, nowjapan.Day);
+            s_num = filename + string.Format (maskdate, now.Day);
             for (int i = 0; i <= Int32.MaxValue; i++) {
                 if (i == 0) {
                     // Index 0 gives the plain daily name, e.g. basename ".07" ext for the 7th;

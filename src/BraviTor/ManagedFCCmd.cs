@@ -171,7 +171,7 @@ namespace BraviTor
 
 			// Recipients go to the tool through a file rather than the command line. A failed
 			// write returns an empty path, and that is reported as an invalid command.
-			recipientsFilePath = createRecipentsFile(recipients);
+			recipientsFilePath = createRecipientsFile(recipients);
 			if( string.IsNullOrEmpty(recipientsFilePath) )
 			{
 				Logger.LogOut(Logger.LOG_LEVEL.ERROR, 16302, "No recipients");
@@ -247,7 +247,7 @@ namespace BraviTor
 			return MFCCmdRET.SUCCESS;
 		}
 
-		private static string createRecipentsFile(List<string> recipients)
+		private static string createRecipientsFile(List<string> recipients)
 		{
 			string workDir = GetWorkDirPath();
 			string recipientsFilePath = Path.Combine(workDir , STR_FILE_RECIPIENTS);
@@ -496,13 +496,13 @@ namespace BraviTor
 				STR_DIR_OUTLOOK_WORK) + "\\Temp";
 		}
 
-		private static readonly string SYL_EXECUTABLE_COMMAND   = "fc_cmd.exe";
+		private static readonly string STR_FILE_COMMAND   = "fc_cmd.exe";
 		private static string GetRalraLixCmd()
 		{
 			return Path.Combine(
 					Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
 					STR_DIR_OUTLOOK_WORK,
-					SYL_EXECUTABLE_COMMAND
+					STR_FILE_COMMAND
 					);
 		}
 

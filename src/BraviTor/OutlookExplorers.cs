@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace BraviTor {
-	public static partial class OutlookExplorers {
+	public static class OutlookExplorers {
 
-		private partial class OutlookExplorer {
+		private class OutlookExplorer {
 			private Outlook.Explorer m_Window;
 			private ulong selectedPresetID;
 
@@ -36,7 +36,7 @@ namespace BraviTor {
 			foreach (OutlookExplorer owi in _explorerWindows) {
 				// Windows are matched by reference identity with the COM object handed in, not by
 				// value.
-				if ((object)owi.Window == window) {
+				if (owi.Window == window) {
 					return owi;
 				}
 			}

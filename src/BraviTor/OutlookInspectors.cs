@@ -16,9 +16,9 @@ using BraviTor.Properties;
 
 namespace BraviTor
 {
-    public static partial class OutlookInspectors
+    public static class OutlookInspectors
     {
-        private partial class OutlookInspector
+        private class OutlookInspector
         {
             /// <summary>
             /// The wrapped window is the lookup key; FindOutlookInspector matches it by reference,
@@ -76,9 +76,9 @@ namespace BraviTor
             Logger.LogOut(Logger.LOG_LEVEL.INFO, 160201u, new string[] { string.Format("FindOutlookInspector _inspectorWindows.Count : {0}",_inspectorWindows.Count) });
             foreach (OutlookInspector outlookInspector in _inspectorWindows)
             {
-                // Reference comparison through object: two different wrappers for the same window
+                // Reference comparison: two different wrappers for the same window
                 // would not match.
-                if ((object)outlookInspector.Window == window)
+                if (outlookInspector.Window == window)
                 {
                     return outlookInspector;
                 }

@@ -53,7 +53,7 @@ namespace BraviTor {
         private FCCustomRibbon fcRibbon = new FCCustomRibbon();
         private object missing = System.Type.Missing;
 
-        private partial class attachmentProfile
+        private class attachmentProfile
         {
             public string srcPath;
             public string destPath;
@@ -226,7 +226,7 @@ namespace BraviTor {
             }
         }
 
-        private partial class commonItem
+        private class commonItem
         {
             public Attachments Attachments;
             public OlBodyFormat BodyFormat;

@@ -20,15 +20,4 @@ namespace Microsoft.Office.Core
         [DispId(2)]
         object Context { [DispId(2), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)] [return: MarshalAs(UnmanagedType.IDispatch)] get; }
     }
-
-    [ComImport, TypeIdentifier, Guid("000C03A7-0000-0000-C000-000000000046")]
-    public interface IRibbonUI
-    {
-        /// <summary>
-        /// Makes the host fetch the named control's state again; "dynamicMenu2" is refreshed this
-        /// way when a window opens.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(2)]
-        void InvalidateControl([In, MarshalAs(UnmanagedType.BStr)] string ControlID);
-    }
 }
